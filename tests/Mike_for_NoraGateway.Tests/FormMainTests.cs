@@ -1,0 +1,162 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.VisualBasic.CompilerServices;
+using Mike_for_NoraGateway.My;
+using Xunit;
+
+namespace Mike_for_NoraGateway.Tests
+{
+	/// <summary>
+	/// Each test launches FormMain as Application.Run would show it, with the settings file
+	/// beside the running exe. One class, so the tests never share the file at once.
+	/// </summary>
+	public class FormMainTests : IDisposable
+	{
+		private const int HOUR = 60 * 60 * 1000;
+		private const int HALF_HOUR = 30 * 60 * 1000;
+		private const string WAIT_BALLOON = "前回の起動から時間が経過してないニャン.レピーターリストは時間がたってからリロードするニャン.";
+		private static readonly string SettingsPath = Path.Combine(Application.StartupPath, "mike_settings.ini");
+
+		public FormMainTests()
+		{
+			File.Delete(SettingsPath);
+		}
+
+		public void Dispose()
+		{
+			File.Delete(SettingsPath);
+		}
+
+		private static FormMain Launch()
+		{
+			var form = new FormMain();
+			form.Show();
+			return form;
+		}
+
+		private static void WriteSettings(string line)
+		{
+			File.WriteAllText(SettingsPath, line + "\r\n");
+		}
+
+		private static void Raise(object target, Type type, string method, EventArgs e)
+		{
+			type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { e });
+		}
+
+		[Fact]
+		public void FirstLaunchCreatesEmptySettingsAndStartsHourlyTimer()
+		{
+			using (FormMain form = Launch()) {
+				Assert.Empty(File.ReadAllLines(SettingsPath));
+				Assert.True(form.TimerWebInterval.Enabled);
+				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
+				Assert.False(form.NotifyIconMain.Visible);
+			}
+		}
+
+		[Fact]
+		public void RecentLaunchWaitsHalfAnHourAndOldLaunchReloads()
+		{
+			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now.AddMinutes(-10)));
+			using (FormMain form = Launch()) {
+				Assert.Equal(WAIT_BALLOON, form.NotifyIconMain.BalloonTipText);
+				Assert.True(form.NotifyIconMain.Visible);
+				Assert.Equal(HALF_HOUR, form.TimerWebInterval.Interval);
+				Assert.True(form.TimerWebInterval.Enabled);
+			}
+			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now.AddMinutes(-30)));
+			using (FormMain form = Launch()) {
+				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
+				Assert.False(form.NotifyIconMain.Visible);
+			}
+		}
+
+		[Fact]
+		public void TickShowsBalloonAndWidensHalfHourToHour()
+		{
+			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now));
+			using (FormMain form = Launch()) {
+				Raise(form.TimerWebInterval, typeof(Timer), "OnTick", EventArgs.Empty);
+				Assert.Equal("1時間経過したニャン.レピーターリストをリロードしたニャン.", form.NotifyIconMain.BalloonTipText);
+				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
+			}
+		}
+
+		[Fact]
+		public void CloseWritesLaunchTimeThatNextLaunchReadsBack()
+		{
+			DateTime before = DateTime.Now.AddSeconds(-1);
+			FormMain form = Launch();
+			DateTime after = DateTime.Now;
+			form.Close();
+			string[] lines = File.ReadAllLines(SettingsPath);
+			Assert.Single(lines);
+			Assert.StartsWith("LASTRELOAD=", lines[0]);
+			DateTime saved = DateTime.Parse(lines[0].Substring("LASTRELOAD=".Length));
+			Assert.InRange(saved, before, after);
+			using (FormMain next = Launch()) {
+				Assert.Equal(WAIT_BALLOON, next.NotifyIconMain.BalloonTipText);
+				Assert.Equal(HALF_HOUR, next.TimerWebInterval.Interval);
+			}
+			// A line without "=" is taken whole as the time.
+			WriteSettings(Conversions.ToString(DateTime.Now));
+			using (FormMain next = Launch()) {
+				Assert.Equal(HALF_HOUR, next.TimerWebInterval.Interval);
+			}
+		}
+
+		private static FormMain LaunchAndMinimise()
+		{
+			FormMain form = Launch();
+			form.WindowState = FormWindowState.Minimized;
+			var clock = Stopwatch.StartNew();
+			while (form.Visible && clock.ElapsedMilliseconds < 10000) {
+				Application.DoEvents();
+			}
+			return form;
+		}
+
+		[Fact]
+		public void MinimiseHidesWindowAndShowsTrayIcon()
+		{
+			using (FormMain form = LaunchAndMinimise()) {
+				Assert.False(form.Visible);
+				Assert.True(form.NotifyIconMain.Visible);
+				Assert.Equal("何かあれば、ぼくをダブルクリックしてニャン", form.NotifyIconMain.BalloonTipText);
+			}
+		}
+
+		[Fact(Skip = "Mono raises Resize while a minimised form is shown again, so the form hides itself before it is set to Normal; Windows does not.")]
+		public void DoubleClickOnTrayIconRestoresWindow()
+		{
+			using (FormMain form = LaunchAndMinimise()) {
+				Raise(form.NotifyIconMain, typeof(NotifyIcon), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+				Assert.False(form.NotifyIconMain.Visible);
+				Assert.True(form.Visible);
+				Assert.Equal(FormWindowState.Normal, form.WindowState);
+			}
+		}
+
+		[Fact]
+		public void AboutMenuShowsProductNameAndVersionUntilOk()
+		{
+			using (FormMain form = Launch()) {
+				AboutBox about = MyProject.Forms.AboutBox;
+				string shown = null;
+				// Mono raises Shown only on the first showing, so the dialog is opened once here.
+				about.Shown += (sender, e) => {
+					shown = about.LabelProductName.Text + " " + about.LabelVersion.Text;
+					about.OKButton.PerformClick();
+				};
+				form.AboutAToolStripMenuItem.PerformClick();
+				Assert.Equal("Mike for NoraGateway Users Version 1.02.03", shown);
+				Assert.False(about.Visible);
+				Assert.Same(about, MyProject.Forms.AboutBox);
+			}
+		}
+	}
+}
