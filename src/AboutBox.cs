@@ -11,20 +11,6 @@ namespace Mike_for_NoraGateway
 	[DesignerGenerated()]
 	public class AboutBox : Form
 	{
-		private System.ComponentModel.IContainer components;
-
-		[DebuggerNonUserCode()]
-		protected override void Dispose(bool disposing)
-		{
-			try {
-				if (disposing && components != null) {
-					components.Dispose();
-				}
-			} finally {
-				base.Dispose(disposing);
-			}
-		}
-
 		public AboutBox()
 		{
 			Load += AboutBox_Load;
