@@ -42,9 +42,9 @@ namespace Mike_for_NoraGateway.Tests
 			File.WriteAllText(SettingsPath, line + "\r\n");
 		}
 
-		private static void Raise(object target, Type type, string method, EventArgs e)
+		private static void Raise(object target, string method, EventArgs e)
 		{
-			type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { e });
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { e });
 		}
 
 		[Fact]
@@ -80,7 +80,7 @@ namespace Mike_for_NoraGateway.Tests
 		{
 			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now));
 			using (FormMain form = Launch()) {
-				Raise(form.TimerWebInterval, typeof(Timer), "OnTick", EventArgs.Empty);
+				Raise(form.TimerWebInterval, "OnTick", EventArgs.Empty);
 				Assert.Equal("1時間経過したニャン.レピーターリストをリロードしたニャン.", form.NotifyIconMain.BalloonTipText);
 				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
 			}
@@ -134,7 +134,7 @@ namespace Mike_for_NoraGateway.Tests
 		public void DoubleClickOnTrayIconRestoresWindow()
 		{
 			using (FormMain form = LaunchAndMinimise()) {
-				Raise(form.NotifyIconMain, typeof(NotifyIcon), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+				Raise(form.NotifyIconMain, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
 				Assert.False(form.NotifyIconMain.Visible);
 				Assert.True(form.Visible);
 				Assert.Equal(FormWindowState.Normal, form.WindowState);
