@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
@@ -302,17 +303,19 @@ namespace Mike_for_NoraGateway
 		private void FormMain_Load(object sender, EventArgs e)
 		{
 			DateTime StrNow;
+			DateTime l_PrevReload;
 			this.PlLoadOptions();
 			//前回起動してからの時間を調査
-			if (string.IsNullOrEmpty(StrOptionPrevReload)) {
+			// A value that is not a time in the saved format is taken as no previous launch.
+			if (string.IsNullOrEmpty(StrOptionPrevReload) || !DateTime.TryParse(StrOptionPrevReload, CultureInfo.InvariantCulture, DateTimeStyles.None, out l_PrevReload)) {
 				WebBrowserRptr.Navigate(RPT_LIST_URL);
 				// 60 * 60 * 1000 = 3,600,000 ms, one hour per tick.
 				TimerWebInterval.Interval = 60 * 60 * 1000;
 			} else {
 				StrNow = DateTime.Now;
-				// Parse reads the current culture's format, the same format Conversions.ToString
-				// wrote, so the text round-trips only while the culture is unchanged.
-				TimeSpan l_TimeSpan = StrNow - DateTime.Parse(StrOptionPrevReload);
+				// The time is written and read in the invariant culture, so it round-trips
+				// whatever the regional format.
+				TimeSpan l_TimeSpan = StrNow - l_PrevReload;
 				double StrDiff = l_TimeSpan.TotalHours;
 				// 0.3 hours is 18 minutes. A longer gap reloads now and keeps the hourly cycle.
 				if (StrDiff > 0.3) {
@@ -333,7 +336,7 @@ namespace Mike_for_NoraGateway
 			TimerWebInterval.Enabled = true;
             // The stored time is always the launch time, even when the list was not reloaded, so
             // the next launch measures from this start.
-            StrOptionPrevReload = Conversions.ToString(DateTime.Now);
+            StrOptionPrevReload = DateTime.Now.ToString(CultureInfo.InvariantCulture);
 		}
 		private void TimerWebInterval_Tick(object sender, EventArgs e)
 		{
@@ -342,6 +345,8 @@ namespace Mike_for_NoraGateway
 				WebBrowserRptr.Navigate(RPT_LIST_URL);
 			} else if (Operators.CompareString(WebBrowserRptr.Url.AbsoluteUri, RPT_LIST_URL, false) == 0) {
 				WebBrowserRptr.Refresh();
+			} else {
+				WebBrowserRptr.Navigate(RPT_LIST_URL);
 			}
 			//リロードする旨顧客にお伝えするニャン
 			//v1.02.03変更点
@@ -352,7 +357,7 @@ namespace Mike_for_NoraGateway
 			//長時間ほったらかしにされて、おまけにコンピュータに何らかの手違いがあって性能が低下し
 			//30分間隔と思われていたのが実際は1時間間隔となっていた時
 			//ユーザーの為に時間差を30分→1時間にリセット
-            StrOptionPrevReload = Conversions.ToString(DateTime.Now);
+            StrOptionPrevReload = DateTime.Now.ToString(CultureInfo.InvariantCulture);
 			// Only the shortened first interval is widened. Later ticks stay at one hour.
 			if (TimerWebInterval.Interval == 30 * 60 * 1000) {
 				TimerWebInterval.Interval = 60 * 60 * 1000;

@@ -1,9 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
-using Microsoft.VisualBasic.CompilerServices;
 using Mike_for_NoraGateway.My;
 using Xunit;
 
@@ -42,6 +43,11 @@ namespace Mike_for_NoraGateway.Tests
 			File.WriteAllText(SettingsPath, line + "\r\n");
 		}
 
+		private static string Saved(DateTime time)
+		{
+			return time.ToString(CultureInfo.InvariantCulture);
+		}
+
 		private static void Raise(object target, string method, EventArgs e)
 		{
 			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { e });
@@ -61,16 +67,23 @@ namespace Mike_for_NoraGateway.Tests
 		[Fact]
 		public void RecentLaunchWaitsHalfAnHourAndOldLaunchReloads()
 		{
-			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now.AddMinutes(-10)));
+			WriteSettings("LASTRELOAD=" + Saved(DateTime.Now.AddMinutes(-10)));
 			using (FormMain form = Launch()) {
 				Assert.Equal(WAIT_BALLOON, form.NotifyIconMain.BalloonTipText);
 				Assert.True(form.NotifyIconMain.Visible);
 				Assert.Equal(HALF_HOUR, form.TimerWebInterval.Interval);
 				Assert.True(form.TimerWebInterval.Enabled);
 			}
-			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now.AddMinutes(-30)));
+			WriteSettings("LASTRELOAD=" + Saved(DateTime.Now.AddMinutes(-30)));
 			using (FormMain form = Launch()) {
 				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
+				Assert.False(form.NotifyIconMain.Visible);
+			}
+			// A value that is not a time reloads as on a first launch.
+			WriteSettings("LASTRELOAD=yesterday");
+			using (FormMain form = Launch()) {
+				Assert.Equal(HOUR, form.TimerWebInterval.Interval);
+				Assert.True(form.TimerWebInterval.Enabled);
 				Assert.False(form.NotifyIconMain.Visible);
 			}
 		}
@@ -78,7 +91,7 @@ namespace Mike_for_NoraGateway.Tests
 		[Fact]
 		public void TickShowsBalloonAndWidensHalfHourToHour()
 		{
-			WriteSettings("LASTRELOAD=" + Conversions.ToString(DateTime.Now));
+			WriteSettings("LASTRELOAD=" + Saved(DateTime.Now));
 			using (FormMain form = Launch()) {
 				Raise(form.TimerWebInterval, "OnTick", EventArgs.Empty);
 				Assert.Equal("1時間経過したニャン.レピーターリストをリロードしたニャン.", form.NotifyIconMain.BalloonTipText);
@@ -96,16 +109,29 @@ namespace Mike_for_NoraGateway.Tests
 			string[] lines = File.ReadAllLines(SettingsPath);
 			Assert.Single(lines);
 			Assert.StartsWith("LASTRELOAD=", lines[0]);
-			DateTime saved = DateTime.Parse(lines[0].Substring("LASTRELOAD=".Length));
+			DateTime saved = DateTime.Parse(lines[0].Substring("LASTRELOAD=".Length), CultureInfo.InvariantCulture);
 			Assert.InRange(saved, before, after);
 			using (FormMain next = Launch()) {
 				Assert.Equal(WAIT_BALLOON, next.NotifyIconMain.BalloonTipText);
 				Assert.Equal(HALF_HOUR, next.TimerWebInterval.Interval);
 			}
 			// A line without "=" is taken whole as the time.
-			WriteSettings(Conversions.ToString(DateTime.Now));
+			WriteSettings(Saved(DateTime.Now));
 			using (FormMain next = Launch()) {
 				Assert.Equal(HALF_HOUR, next.TimerWebInterval.Interval);
+			}
+			// A time saved under one regional format is read back under another.
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try {
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				File.Delete(SettingsPath);
+				Launch().Close();
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				using (FormMain next = Launch()) {
+					Assert.Equal(WAIT_BALLOON, next.NotifyIconMain.BalloonTipText);
+				}
+			} finally {
+				Thread.CurrentThread.CurrentCulture = culture;
 			}
 		}
 
