@@ -302,7 +302,6 @@ namespace Mike_for_NoraGateway
 		}
 		private void FormMain_Load(object sender, EventArgs e)
 		{
-			DateTime StrNow;
 			DateTime l_PrevReload;
 			this.PlLoadOptions();
 			//前回起動してからの時間を調査
@@ -312,17 +311,15 @@ namespace Mike_for_NoraGateway
 				// 60 * 60 * 1000 = 3,600,000 ms, one hour per tick.
 				TimerWebInterval.Interval = 60 * 60 * 1000;
 			} else {
-				StrNow = DateTime.Now;
 				// The time is written and read in the invariant culture, so it round-trips
 				// whatever the regional format.
-				TimeSpan l_TimeSpan = StrNow - l_PrevReload;
-				double StrDiff = l_TimeSpan.TotalHours;
+				double l_DiffHours = (DateTime.Now - l_PrevReload).TotalHours;
 				// 0.3 hours is 18 minutes. A longer gap reloads now and keeps the hourly cycle.
-				if (StrDiff > 0.3) {
+				if (l_DiffHours > 0.3) {
 					//長時間ほったらかしにされてたので,リロードするニャン
 					WebBrowserRptr.Navigate(RPT_LIST_URL);
 					TimerWebInterval.Interval = 60 * 60 * 1000;
-				} else if (StrDiff < 0.3) {
+				} else if (l_DiffHours < 0.3) {
 					//待ってくれと言っとるニャン.リロードせずに30分後にタイマーをセットするニャン.
 					//リロードしない旨顧客にお伝えするニャン
 					NotifyIconMain.BalloonTipText = "前回の起動から時間が経過してないニャン.レピーターリストは時間がたってからリロードするニャン.";
