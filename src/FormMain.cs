@@ -233,13 +233,13 @@ namespace Mike_for_NoraGateway
 			int optionIndex = 0;
 			int separatorPos = 0;
 			string[] lines = null;
-			string[] values = new string[2];
+			string[] values = new string[OPTIONS_MAX + 1];
 			// Reading starts at slot 1 and stops once the index passes OPTIONS_MAX, so only the
 			// first line of the file is used.
 			optionIndex = OPTION_PREV_RELOAD;
 			try {
 				lines = System.IO.File.ReadAllLines(Application.StartupPath + StrSaveMainOptionsPath);
-			} catch (System.IO.FileNotFoundException e) {
+			} catch (System.IO.FileNotFoundException) {
 				// On first run an empty file is created and StrOptionPrevReload stays null, so
 				// Load takes the immediate-reload path.
 				My.MyProject.Computer.FileSystem.WriteAllText(Application.StartupPath + StrSaveMainOptionsPath, "", false);
