@@ -340,7 +340,7 @@ namespace Mike_for_NoraGateway
 			//タイマーイベントを認識すると呼び出されます
 			if (WebBrowserRptr.Url == null) {
 				WebBrowserRptr.Navigate(RPT_LIST_URL);
-			} else if (Operators.CompareString(WebBrowserRptr.Url.AbsoluteUri, RPT_LIST_URL, false) == 0) {
+			} else if (WebBrowserRptr.Url.AbsoluteUri == RPT_LIST_URL) {
 				WebBrowserRptr.Refresh();
 			} else {
 				WebBrowserRptr.Navigate(RPT_LIST_URL);
