@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
@@ -69,7 +68,7 @@ namespace Mike_for_NoraGateway
 			//
 			//ButtonDownloadPage
 			//
-			this.ButtonDownloadPage.Font = new System.Drawing.Font("MS UI Gothic", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, Convert.ToByte(128));
+			this.ButtonDownloadPage.Font = new System.Drawing.Font("MS UI Gothic", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
 			this.ButtonDownloadPage.Location = new Point(561, 65);
 			this.ButtonDownloadPage.Name = "ButtonDownloadPage";
 			this.ButtonDownloadPage.Size = new Size(135, 51);
@@ -79,7 +78,7 @@ namespace Mike_for_NoraGateway
 			//
 			//ButtonXrfList
 			//
-			this.ButtonXrfList.Font = new System.Drawing.Font("MS UI Gothic", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, Convert.ToByte(128));
+			this.ButtonXrfList.Font = new System.Drawing.Font("MS UI Gothic", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
 			this.ButtonXrfList.Location = new Point(561, 151);
 			this.ButtonXrfList.Name = "ButtonXrfList";
 			this.ButtonXrfList.Size = new Size(135, 52);
