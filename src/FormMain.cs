@@ -337,9 +337,7 @@ namespace Mike_for_NoraGateway
 		private void TimerWebInterval_Tick(object sender, EventArgs e)
 		{
 			//タイマーイベントを認識すると呼び出されます
-			if (WebBrowserRptr.Url == null) {
-				WebBrowserRptr.Navigate(RPT_LIST_URL);
-			} else if (WebBrowserRptr.Url.AbsoluteUri == RPT_LIST_URL) {
+			if (WebBrowserRptr.Url != null && WebBrowserRptr.Url.AbsoluteUri == RPT_LIST_URL) {
 				WebBrowserRptr.Refresh();
 			} else {
 				WebBrowserRptr.Navigate(RPT_LIST_URL);
